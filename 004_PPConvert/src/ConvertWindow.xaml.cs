@@ -331,7 +331,7 @@ namespace PPConvert
                         {
                             Stream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
 
-                            entry.IsVisible = true;
+                            entry.ExternalFileAttributes = (int)FileAttributes.Normal;
                             entry.IsCrypted = IsCrypted;
                             entry.CompressionMethod = ICSharpCode.SharpZipLib.Zip.CompressionMethod.Deflated;
 

@@ -1,0 +1,25 @@
+using System;
+using Xunit;
+using SecurityHelper;
+
+namespace Tests
+{
+    public class SecurityHelperTests
+    {
+        [Fact]
+        public void GetHashString_IsFirst16BytesOfSha256InUpperHex()
+        {
+            // SHA-256("abc") = ba7816bf8f01cfea414140de5dae2223 b00361a396177a9cb410ff61f20015ad
+            Assert.Equal("BA7816BF8F01CFEA414140DE5DAE2223", SecurityHelper.SecurityHelper.GetHashString("abc"));
+        }
+
+        [Fact]
+        public void EmptyArguments_ThrowArgumentNull()
+        {
+            Assert.Equal("key", Assert.Throws<ArgumentNullException>(() => SecurityHelper.SecurityHelper.Get("")).ParamName);
+            Assert.Equal("key", Assert.Throws<ArgumentNullException>(() => SecurityHelper.SecurityHelper.Check("x", null)).ParamName);
+            Assert.Equal("strForCheck", Assert.Throws<ArgumentNullException>(() => SecurityHelper.SecurityHelper.Check("", "key")).ParamName);
+            Assert.Equal("str", Assert.Throws<ArgumentNullException>(() => SecurityHelper.SecurityHelper.GetHashString(null)).ParamName);
+        }
+    }
+}
