@@ -13,6 +13,14 @@ namespace LLMTasksHelper
         {
             try
             {
+                // LLMTASKS_BASE_URL, when set, replaces the site's URL (e.g. a stand-in of the service
+                // on this machine); it must end with a slash like the URLs below.
+                var baseUrl = Environment.GetEnvironmentVariable("LLMTASKS_BASE_URL");
+                if (!String.IsNullOrEmpty(baseUrl))
+                {
+                    return baseUrl;
+                }
+
                 var se = _dic[site];
                 var url = isTestSite ? se.TestUrl : se.Url;
                 
