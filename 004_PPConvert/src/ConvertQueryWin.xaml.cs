@@ -42,9 +42,10 @@ namespace PPConvert
             AppMain = (App)App.Current;
             m_stConvertPath = AppMain.m_AppConvert;
             m_stConvertGBPath = AppMain.m_AppGBConvert;
-            // Close inside the constructor runs before the window is shown; the code after it
-            // still runs on the closed instance.
-            if (AppMain.m_Is7x)
+            // With no 7.x data in either path set there is nothing to convert: Close inside the
+            // constructor runs before the window is shown; the code after it still runs on the
+            // closed instance.
+            if (!m_stConvertPath.Check7xExist() && !m_stConvertGBPath.Check7xExist())
             {
                 Close();
             }
