@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Automation.Peers;
 using System.Windows.Interop;
 using System.Windows.Automation;
+using PPConvert;
 
 
 namespace SolteRen
@@ -35,10 +36,10 @@ namespace SolteRen
             if (!createdNew)
             {//second instance starts
                 // Both copies register the same message string, so they get the same message id.
-                m_uAPMsg = Win32Api.RegisterWindowMessage("VALVATRA_MULTIEXE_REPEAT_OPEN_V8");
+                m_uAPMsg = win32api.RegisterWindowMessage("VALVATRA_MULTIEXE_REPEAT_OPEN_V8");
                 // Broadcasts to the running copy and waits at most 100 ms per window, so this copy
                 // is not held up by a window that does not respond.
-                Win32Api.SendMessageTimeout(Win32Api.HWND_BROADCAST, m_uAPMsg, 151, 0, Win32Api.SMTO_NORMAL, 100, 0);
+                win32api.SendMessageTimeout(win32api.HWND_BROADCAST, m_uAPMsg, 151, 0, win32api.SMTO_NORMAL, 100, 0);
                 this.Shutdown();
             }
         }

@@ -5,6 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using BrireVex;
+using PPConvert;
 
 
 namespace SolteRen
@@ -139,7 +141,7 @@ namespace SolteRen
                 // A missing key yields the default -1, which matches no model and falls through to
                 // the system language. Text that is not a number makes Convert.ToInt32 throw,
                 // which also skips the position load and ends in the message box below.
-                Win32Api.GetPrivateProfileString("KeyBoardInputLang", "KBInputLang", "-1", szProfile, 100, m_strIniPath);
+                win32api.GetPrivateProfileString("KeyBoardInputLang", "KBInputLang", "-1", szProfile, 100, m_strIniPath);
                 switch (Convert.ToInt32(szProfile.ToString()))
                 {
                     case (int)keyboardModel.PP_KB_MODEL_ZHUYUN:
@@ -151,7 +153,7 @@ namespace SolteRen
                         {
                         // Only the listed system language IDs select a layout; any other ID falls
                         // back to Zhuyin.
-                        switch (Win32Api.GetSystemDefaultLangID())
+                        switch (win32api.GetSystemDefaultLangID())
                         {
                             case 1028:
                                 nCurrentKeyBoard = (int)keyboardModel.PP_KB_MODEL_ZHUYUN;
@@ -177,7 +179,7 @@ namespace SolteRen
                 // The value must hold four comma-separated numbers. With fewer than four fields
                 // the indexing throws, the exception is caught below and the position is not
                 // applied.
-                Win32Api.GetPrivateProfileString("POSITON_RECT", "INI_RECT", "115,115,657.383305957891,265.594594594595", szProfile, 100, m_strIniPath);
+                win32api.GetPrivateProfileString("POSITON_RECT", "INI_RECT", "115,115,657.383305957891,265.594594594595", szProfile, 100, m_strIniPath);
                 bool bPositon=false;
                 double dLeft = 0;
                 double dTop=0;
@@ -188,8 +190,8 @@ namespace SolteRen
                 if (szProfile.Length > 0)
                 {
                     strSubItem = szProfile.ToString().Split(',');
-                    dTop = Convert.ToDouble(strSubItem[0]);
-                    dLeft = Convert.ToDouble(strSubItem[1]);
+                    dLeft = Convert.ToDouble(strSubItem[0]);
+                    dTop = Convert.ToDouble(strSubItem[1]);
                     dWidth = Convert.ToDouble(strSubItem[2]);
                     dHeight = Convert.ToDouble(strSubItem[3]);
                     bPositon = true;
@@ -291,7 +293,7 @@ namespace SolteRen
             // The native window handle exists by the time Loaded fires, unlike in the constructor.
             // -1 is HWND_TOPMOST and 3 combines SWP_NOSIZE and SWP_NOMOVE, so only the z-order
             // changes and the restored position and size stay.
-            Win32Api.SetWindowPos(Iop.Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
+            win32api.SetWindowPos(Iop.Handle, new IntPtr(-1), 0, 0, 0, 0, 3);
         }
 
 
@@ -548,7 +550,7 @@ namespace SolteRen
                 // In symbol mode, IsUpper selects the full-width ideographic space. Otherwise, and
                 // always outside symbol mode, an ASCII space is sent. SendWait blocks until the
                 // target has processed the keys.
-                NumberKeyBoard symbolbutton =(KeyboardShow.Child as NumberKeyBoard);
+                SymbolKBLayout symbolbutton =(KeyboardShow.Child as SymbolKBLayout);
                 if (symbolbutton.IsUpper)
                     System.Windows.Forms.SendKeys.SendWait("　");
                 else
@@ -574,8 +576,8 @@ namespace SolteRen
                                  (this.Width).ToString() + "," + (this.Height).ToString();
 
                 {
-                    Win32Api.WritePrivateProfileString("KeyBoardInputLang", "KBInputLang", Convert.ToString(nCurrentKeyBoard), m_strIniPath);
-                    Win32Api.WritePrivateProfileString("POSITON_RECT", "INI_RECT", strShowRect,m_strIniPath);
+                    win32api.WritePrivateProfileString("KeyBoardInputLang", "KBInputLang", Convert.ToString(nCurrentKeyBoard), m_strIniPath);
+                    win32api.WritePrivateProfileString("POSITON_RECT", "INI_RECT", strShowRect,m_strIniPath);
                 }
             }
             catch (Exception ex)

@@ -15,9 +15,9 @@ namespace SolteRen
         {
             InitializeComponent();
             MainKB = (MainKBLayout)System.Windows.Application.Current.MainWindow;
-            // Order and membership matter: ButtonHeight resizes exactly these six buttons, so a
+            // Order and membership matter: ButtonHeight resizes exactly these buttons, so a
             // new bottom-row button must be added here too.
-            g_btnState = new ButtonBase[] { StatePinYin, StateHanPin, StateEnglish, btnSpace, btnSymbol, btnClose };
+            g_btnState = new ButtonBase[] { StatePinYin, StateHanPin, StateEnglish, btnSpace, btnSymbol, btnChange, btnSymbolPage, btnClose };
         }
 
         private void NumberKeyBoardChange(object sender, RoutedEventArgs e)
@@ -58,6 +58,8 @@ namespace SolteRen
             StateEnglish.Visibility = Visibility.Hidden;
             btnSpace.Visibility = Visibility.Hidden;
             btnSymbol.Visibility = Visibility.Hidden;
+            btnChange.Visibility = Visibility.Hidden;
+            btnSymbolPage.Visibility = Visibility.Hidden;
         }
 
         /// <summary>
@@ -85,22 +87,22 @@ namespace SolteRen
         System.Windows.Controls.Primitives.ButtonBase[] g_btnState;
 
         /// <summary>
-        /// The button labelled pinyin selects keyboardModel.Chinese, while the hanpin button
-        /// selects HanPin.
+        /// The button labelled pinyin selects the Zhuyin layout, while the hanpin button selects
+        /// Hanyu pinyin.
         /// </summary>
         private void PinYinKeyBoard(object sender, RoutedEventArgs e)
         {
-            MainKB.SetKeyBoard(keyboardModel.Chinese);
+            MainKB.SetKeyBoard(keyboardModel.PP_KB_MODEL_ZHUYUN);
         }
 
         private void HanPinKeyBoard(object sender, RoutedEventArgs e)
         {
-            MainKB.SetKeyBoard(keyboardModel.HanPin);
+            MainKB.SetKeyBoard(keyboardModel.PP_KB_MODEL_HANYU);
         }
 
         private void EnglishKeyBoard(object sender, RoutedEventArgs e)
         {
-            MainKB.SetKeyBoard(keyboardModel.English);
+            MainKB.SetKeyBoard(keyboardModel.PP_KB_MODEL_ENGLISH);
         }
 
 

@@ -7,7 +7,7 @@ using System.Windows.Data;
 using SolteRen;
 
 
-using Finisar.SQLite;
+using System.Data.SQLite;
 using System.IO;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
@@ -36,6 +36,12 @@ namespace SolteRen
         private Button[] btnSymbolObject;
         private int nCaptionClickIndex;
         private int nCurrentPage;
+
+        /// <summary>
+        /// Full-width mode of the symbol keyboard: in symbol mode the space key then types the
+        /// ideographic space (MainKBLayout.SpaceClick).
+        /// </summary>
+        public bool IsUpper { get; set; }
 
         private System.Windows.Media.Brush g_Checkbrush;
         private System.Windows.Media.Brush g_UnCheckbrush;

@@ -89,6 +89,18 @@ namespace PPConvert
             int size,
             string settingIniPath);
 
+        [DllImport("kernel32")]
+        public static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+
+        /// <summary>
+        /// The system's default language ID, e.g. 1028 zh-TW, 2052 zh-CN, 1033 en-US.
+        /// </summary>
+        [DllImport("kernel32.dll")]
+        public static extern ushort GetSystemDefaultLangID();
+
+        [DllImport("user32.dll")]
+        public static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int X, int Y, int cx, int cy, uint uFlags);
+
         /// <summary>
         /// Outputs a string to the kernel debugger.
         /// </summary>
