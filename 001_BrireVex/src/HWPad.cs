@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Runtime;
 using System.IO;
 using System.Security;
-using Sollano.Update.Common;
 using Sollano;
 using Newtonsoft.Json;
 using BrireVex.Utilities;

@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
-using Sollano.MultiLang;
 
 namespace BrireVex
 {
@@ -230,7 +229,7 @@ namespace BrireVex
         {
             int isUILangEN = ((AllConfig)Application.Current.FindResource("AllConfig")).UILang;
             bool bErrorEng = false;
-            if (isUILangEN == (int)Sollano.MultiLang.PPMLang.Lang.ENU)
+            if (isUILangEN == (int)PPMLang.Lang.en)
             {
                 bErrorEng = true;
             }

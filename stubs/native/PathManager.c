@@ -27,7 +27,7 @@ static const struct { int type; const char *path; } g_paths[] = {
     { 102, "App\\Data" },                     /* default data folder */
     { 103, "Temp" },                          /* temporary folder */
     { 104, "Backup7x" },                      /* 7.x backup folder */
-    { 105, "Data\\%s" },                      /* user data folder of the product id */
+    { 105, "Data\\%s\\AIPPJR" },              /* user data folder of the product id (its name is the id) */
     { 106, "Data" },                          /* all users' data: one folder per user */
     { 107, "PPRestore" },                     /* restore archives: {user}\PPJrRestore.pdat */
     { 108, "TemporaryFolder" },               /* all users' temporary folder */

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Text;
+using Newtonsoft.Json;
+using Xunit;
+using BrireVex;
+
+namespace Tests
+{
+    /// <summary>
+    /// The data the main window reads: the signed config, the engine's results, the UI strings and
+    /// the voice-pen bridge's messages.
+    /// </summary>
+    public class BrireVexDataTests
+    {
+        [Fact]
+        public void SignedConfig_WithASignatureThatDoesNotVerify_IsRefused()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                string data = Convert.ToBase64String(Encoding.UTF8.GetBytes("<profile><rule/></profile>"));
+                string sign = Convert.ToBase64String(new byte[128]);
+                File.WriteAllText(path, "<doc><d>" + data + "</d><s>" + sign + "</s></doc>");
+                Assert.Equal("", PPSecurity.LoadAndVerifyData(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void RecognitionResultJson_GivesItsCandidates()
+        {
+            string json = "{\"counter\":1,\"RecogResults\":[{\"taskType\":0,\"counter\":3,\"word\":[25105,20320,22909],"
+                + "\"AI\":[7,8,9],\"type\":[0,0,0],\"recogStrokes\":\"\"}]}";
+            RecogResultStructEx result = JSONHelper.DeserializeFromJson<RecogResultStructEx>(json);
+            Assert.Equal(1, result.counter);
+            Assert.Equal((int)RecogTaskType.WORD, result.RecogResults[0].taskType);
+            Assert.Equal("我你好", new string(Array.ConvertAll(result.RecogResults[0].word, w => (char)w)));
+            Assert.Equal(new short[] { 7, 8, 9 }, result.RecogResults[0].AI);
+
+            Assert.Null(JSONHelper.DeserializeFromJson<RecogResultStructEx>(""));
+        }
+
+        [Fact]
+        public void UIStrings_ShippedTableForCHT_IdForALanguageWithoutTable()
+        {
+            PPMLang lang = new PPMLang();
+            Assert.Equal("這將關閉智慧書寫板輸入工具。\n確定要關閉嗎？", lang.GetStringByLang(PPMLang.Lang.zhTW, PPMLang.StrID.IDS_CLOSE_CONFIRM));
+            Assert.Equal("關閉自動更新", lang.GetStringByLang(PPMLang.Lang.zhTW, "IDS_DISABLE_AUTO_UPDATE"));
+            Assert.Equal("IDS_CLOSE_CONFIRM", lang.GetStringByLang(PPMLang.Lang.ko, PPMLang.StrID.IDS_CLOSE_CONFIRM));
+        }
+
+        [Fact]
+        public void BridgeMessages_EventLineParses_ActionLineSerializesAsSent()
+        {
+            PipeMessage message;
+            Assert.True(PipeMessage.TryParse("{\"Event\":\"Connected\",\"Data\":{\"PenId\":\"P-01\"}}", out message));
+            Assert.Equal("Connected", message.Event);
+            Assert.Null(message.Action);
+            Assert.Equal("P-01", (string)message.Data["PenId"]);
+            Assert.False(PipeMessage.TryParse("{not json", out message));
+            Assert.False(PipeMessage.TryParse("null", out message));
+
+            Assert.Equal("{\"Action\":\"SetLanguage\",\"Data\":{\"Language\":\"en\"}}",
+                JsonConvert.SerializeObject(PipeMessage.CreateAction("SetLanguage", new { Language = "en" })));
+            Assert.Equal("{\"Action\":\"GetDeviceInfo\"}", JsonConvert.SerializeObject(PipeMessage.CreateAction("GetDeviceInfo")));
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using Xunit;
+using BrireVex;
+
+namespace Tests
+{
+    /// <summary>
+    /// The user's settings as the main window loads and saves them: UserDataUtil over the
+    /// PathManager.dll stand-in, with the defaults shipped in DefaultUserData beside the program.
+    /// </summary>
+    [Collection("PathManager")]
+    public class UserDataUtilTests : IDisposable
+    {
+        private readonly string m_strRoot = PathManagerRoot.Create();
+
+        public void Dispose()
+        {
+            PathManagerRoot.Delete(m_strRoot);
+        }
+
+        private string SettingsPath
+        {
+            get { return Path.Combine(m_strRoot, "Data", Environment.UserName, "Settings.dat"); }
+        }
+
+        [Fact]
+        public void FirstRun_CopiesDefaults_ThenSavedValuesLoadBack()
+        {
+            Assert.True(UserDataUtil.IsFirstRun());
+            UserDataUtil.CheckNCopyDefaultSettings();
+            Assert.Equal(File.ReadAllText(Path.Combine(Util.ApPath, "DefaultUserData", "Settings.dat")), File.ReadAllText(SettingsPath));
+            Assert.False(UserDataUtil.IsFirstRun());
+
+            AllConfig config = UserDataUtil.Load();
+            config.UILang = (int)PPMLang.Lang.en;
+            config.RecogTimeout = 800;
+            config.FullScreenWritingType = AllConfig.WritingType.RFMode;
+            config.PronPinyinType = PronRelatedWord.PinyinType.Canton;
+            config.penStyle = new PPWRCTRL.PEN_STYLE { iPenWidth = 9 };
+            config.recogConfig.RecogJapanese = true;
+            UserDataUtil.Save(config);
+
+            AllConfig loaded = UserDataUtil.Load();
+            Assert.Equal((int)PPMLang.Lang.en, loaded.UILang);
+            Assert.Equal(800, loaded.RecogTimeout);
+            Assert.Equal(AllConfig.WritingType.RFMode, loaded.FullScreenWritingType);
+            Assert.Equal(PronRelatedWord.PinyinType.Canton, loaded.PronPinyinType);
+            Assert.Equal(9, loaded.penStyle.iPenWidth);
+            Assert.True(loaded.recogConfig.RecogJapanese);
+        }
+
+        [Fact]
+        public void OtherSettingVersion_IsReplacedByTheDefault_KeepingAutoRun()
+        {
+            UserDataUtil.CheckNCopyDefaultSettings();
+            AllConfig config = UserDataUtil.Load();
+            int defaultVersion = config.SettingVersion;
+            config.SettingVersion = defaultVersion + 1;
+            config.AutoRun = true;
+            config.UILang = (int)PPMLang.Lang.ja;
+            UserDataUtil.Save(config);
+
+            UserDataUtil.CheckNCopyDefaultSettings();
+
+            AllConfig loaded = UserDataUtil.Load();
+            Assert.Equal(defaultVersion, loaded.SettingVersion);
+            Assert.True(loaded.AutoRun);
+            Assert.Equal(new AllConfig().UILang, loaded.UILang);
+        }
+    }
+}
