@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using PPWRCTRL;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -294,7 +293,7 @@ namespace BrireVex
                     PreviewBorder.ActualHeight, 2, Util.RGB(255, 255, 255), "");
                 PreviewBorder.Child = writingPadHost;
                 AllConfig tmpDlgConfig = (AllConfig)this.FindResource("DlgConfig");
-                writingPadHost.SetPen((PPPenType)tmpDlgConfig.PenType, tmpDlgConfig.penStyle);
+                writingPadHost.SetPen((PPWRCTRL.PPPenType)tmpDlgConfig.PenType, tmpDlgConfig.penStyle);
                 writingPadHost.PaintWord(ptArray, ptOffset);
                 MyTracer.WriteLine("new WritingPadHost Done");
             }
@@ -369,7 +368,7 @@ namespace BrireVex
         {
             AllConfig tmpDlgConfig = (AllConfig)this.FindResource("DlgConfig");
             writingPadHost.ClearCanvas();
-            writingPadHost.SetPen((PPPenType)tmpDlgConfig.PenType, tmpDlgConfig.penStyle);
+            writingPadHost.SetPen((PPWRCTRL.PPPenType)tmpDlgConfig.PenType, tmpDlgConfig.penStyle);
             writingPadHost.PaintWord(ptArray, ptOffset);
         }
 
