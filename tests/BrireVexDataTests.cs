@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
 using Xunit;
@@ -42,6 +43,20 @@ namespace Tests
             Assert.Equal(new short[] { 7, 8, 9 }, result.RecogResults[0].AI);
 
             Assert.Null(JSONHelper.DeserializeFromJson<RecogResultStructEx>(""));
+        }
+
+        [Fact]
+        public void ResultInk_StrokesWithAPenUpAfterEach()
+        {
+            WordRecogResult result = new WordRecogResult
+            {
+                recogStrokes = "{\"iCount\":2,\"strokes\":[{\"iCount\":2,\"pts\":\"10,20,30,40\"},{\"iCount\":1,\"pts\":\"5,6\"}]}"
+            };
+            PTTYPE[] ink = result.GetPTTYPEArray();
+            Assert.Equal(new[] { 10, 20, 30, 40, PPCommon.PP_PENUP_X, 0, 5, 6, PPCommon.PP_PENUP_X, 0 },
+                Array.ConvertAll(ink, p => new[] { (int)p.x, (int)p.y }).SelectMany(p => p).ToArray());
+
+            Assert.Empty(new WordRecogResult().GetPTTYPEArray());
         }
 
         [Fact]

@@ -52,6 +52,30 @@ namespace BrireVex
         public UInt16[] type;
         [System.Runtime.Serialization.DataMember]
         public string recogStrokes;
+
+        /// <summary>
+        /// The ink of this result: the strokes of recogStrokes (a StrokeResult in JSON, each
+        /// stroke's pts "x,y,x,y,..."), each stroke followed by a point whose x is
+        /// PPCommon.PP_PENUP_X. No ink gives an empty array.
+        /// </summary>
+        public PTTYPE[] GetPTTYPEArray()
+        {
+            System.Collections.Generic.List<PTTYPE> points = new System.Collections.Generic.List<PTTYPE>();
+            StrokeResult strokeResult = String.IsNullOrEmpty(recogStrokes) ? null : JSONHelper.DeserializeFromJson<StrokeResult>(recogStrokes);
+            if (strokeResult != null && strokeResult.strokes != null)
+            {
+                foreach (OneStroke stroke in strokeResult.strokes)
+                {
+                    string[] values = (stroke.pts ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    for (int i = 0; i + 1 < values.Length; i += 2)
+                    {
+                        points.Add(new PTTYPE(double.Parse(values[i]), double.Parse(values[i + 1])));
+                    }
+                    points.Add(new PTTYPE(PPCommon.PP_PENUP_X, 0));
+                }
+            }
+            return points.ToArray();
+        }
     }
 
     [System.Runtime.Serialization.DataContract]

@@ -13,10 +13,10 @@ namespace BrireVex
     public partial class SendWordListBox : UserControl, INotifyPropertyChanged
     {
         public static readonly RoutedEvent ItemClickEvent =
-            EventManager.RegisterRoutedEvent("ItemClick", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(WordButtonList));
+            EventManager.RegisterRoutedEvent("ItemClick", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SendWordListBox));
 
         public static readonly RoutedEvent ScrollbarMouseDownEvent =
-            EventManager.RegisterRoutedEvent("ScrollbarMouseDown", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(WordButtonList));
+            EventManager.RegisterRoutedEvent("ScrollbarMouseDown", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SendWordListBox));
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -54,6 +54,8 @@ namespace BrireVex
                 mainWin.activeWritePad.SetToSinglePad();
                 mainWin.WritingPadSeparatorLine.Visibility = System.Windows.Visibility.Hidden;
             }
+            // The full-screen pad's middle line is not shown over the pad widget.
+            mainWin.MiddleLineForDoubleGridWriting.IsOpen = false;
 
             WindowInteropHelper windowHandle = new WindowInteropHelper(mainWin);
             if (mainWin.hwPad != null) 

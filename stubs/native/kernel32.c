@@ -1,8 +1,8 @@
 /*
  * Stand-in for the INI-file calls of kernel32.dll (a Windows system DLL that Mono does not have),
  * and for SetDllDirectory, which the native-library wrappers call first.
- * Built with gcc into libkernel32.so, which Mono loads for DllImport("kernel32") and
- * DllImport("kernel32.dll") when it lies next to the calling assembly. Only the profile-string calls
+ * Built with gcc into libkernel32.so, which Mono loads for DllImport("kernel32") when it lies next
+ * to the calling assembly (Mono's own config maps "kernel32.dll" to itself). Only the profile-string calls
  * that the parts make are here: they read and write real INI files ("[section]" lines, "key=value"
  * lines; names match without regard to case; a Windows path's backslashes are read as '/').
  * Strings arrive as Mono's ANSI marshalling gives them (UTF-8).
