@@ -13,6 +13,18 @@ namespace BrireVex
         {
             base.OnStartup(e);
             MyTracer.WriteLine("App start" + (e.Args.Contains("-autoRun") ? ", by autorun" : ""));
+            // The window closes itself in its constructor when it cannot start (ErrorReport: the
+            // signed config is missing or fails verification); the closed window is not shown and
+            // the program ends.
+            MainWindow window = new MainWindow();
+            if (Windows.Cast<Window>().Contains(window))
+            {
+                window.Show();
+            }
+            else
+            {
+                Shutdown();
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using Newtonsoft.Json;
+using CyvoVio;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using BrireVex.SecurityHelper;
 using BrireVex.Utilities;
 using System;
 using System.Collections.Concurrent;
@@ -28,9 +27,6 @@ using Button = System.Windows.Controls.Button;
 using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxImage = System.Windows.MessageBoxImage;
 using MessageBoxResult = System.Windows.MessageBoxResult;
-using MetroModeNotification;
-using MetroModeNotification.Win32;
-using Sollano.OnlineUpdate;
 
 namespace BrireVex
 {
@@ -128,7 +124,7 @@ namespace BrireVex
             {
                 // Closing waits at most 4 s for the bridge to stop. The service is disposed and
                 // cleared whether the stop finishes, times out or throws.
-                bridgeService.StopAsync(closeSession: true).Wait(4000);
+                bridgeService.StopAsync(sendShutdown: true).Wait(4000);
             }
             catch (Exception ex)
             {
@@ -646,7 +642,7 @@ namespace BrireVex
 
             // windows 8.1 notification
             lisnter = new MetroModeNotification.Listener(metroModeNotify);
-            metroNotifier = new MetroModeNotification.MetroModeNotification();
+            metroNotifier = new MetroModeNotification();
             metroNotifier.register(lisnter);
 
             // First-run defaults depend on the pad SID: SID 12 on EZGo switches to English and
@@ -659,7 +655,7 @@ namespace BrireVex
                 if (PathManager.IsEZGoPad() && hwPad.GetSID() == 12)
                 {
                     MyTracer.WriteLine("bIsFirstRun == TRUE .. Dordedor Hardware ...");
-                    allConfig.UILang = (int)PPMLang.Lang.EN;
+                    allConfig.UILang = (int)PPMLang.Lang.en;
                     allConfig.RecogEngine = 1;
                     allConfig.TurnOnTCSCMode = 40;
                     allConfig.PronPinyinType = PronRelatedWord.PinyinType.HanYu;
@@ -712,7 +708,7 @@ namespace BrireVex
 
             if (!PathManager.IsEZGoPad() && hwPad.GetSID() == 12)
             {
-                allConfig.UILang = (int)PPMLang.Lang.EN;
+                allConfig.UILang = (int)PPMLang.Lang.en;
             }
 
             // The extended virtual buttons are supported only on SIDs 0 and 9, so they are forced
@@ -930,6 +926,7 @@ namespace BrireVex
             }
 
             InitializeBridge();
+            foregroundMonitor = new ForegroundMonitor();
 
             WritingPadProcess = new WritePadProcess(this);
             FullScreenProcess = new FullScreenPadProcess(this);

@@ -14,8 +14,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using System.Linq;
 using System.Runtime.Serialization.Json;
-using SollaNo;
-using PPRecognizer;
 using System.Threading;
 using System.Windows.Shapes;
 using Keys = System.Windows.Forms.Keys;
@@ -25,8 +23,6 @@ using MessageBox = System.Windows.MessageBox;
 using Point = System.Windows.Point;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
-using Util;
-using PPJr;
 using System.Diagnostics.Contracts;
 using CyvoVio;
 using System.Net.NetworkInformation;
@@ -211,7 +207,7 @@ namespace BrireVex
             // so the text lands there and not in this window.
             if (ForegroundMonitor.ActiveWindow != IntPtr.Zero)
             {
-                SollaNo.Util.SetForegroundWindow(ForegroundMonitor.ActiveWindow);
+                Util.SetForegroundWindow(ForegroundMonitor.ActiveWindow);
             }
 
             // In insert mode, the previously sent characters are first erased with backspace. The
@@ -287,7 +283,7 @@ namespace BrireVex
 
             if (ForegroundMonitor.ActiveWindow != IntPtr.Zero)
             {
-                SollaNo.Util.SetForegroundWindow(ForegroundMonitor.ActiveWindow);
+                Util.SetForegroundWindow(ForegroundMonitor.ActiveWindow);
             }
 
             for (int i = 0; i < rrsEx.counter; ++i)

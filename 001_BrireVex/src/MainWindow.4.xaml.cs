@@ -1,12 +1,5 @@
-using SollaNo.BLE;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using SollaNo.Bridge;
-using SollaNo.Bridge.LTI;
-using SollaNo.Bridge.PatientFlow.Http;
-using SollaNo.Bridge.PatientFlow.WebSocket;
-using SollaNo.Bridge.WebService;
-using Sollano.Update;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -412,9 +405,9 @@ namespace BrireVex
         {
             // Nothing is registered while no pad exists, but the IsMouseMode value is still not
             // stored in that case.
-            if (MainWindow.mainWin.hwPad != null)
+            if (mainWin.hwPad != null)
             {
-                WindowInteropHelper helper = new WindowInteropHelper(MainWindow.mainWin);
+                WindowInteropHelper helper = new WindowInteropHelper(mainWin);
                 AllConfig AllConfig = (AllConfig)this.FindResource("AllConfig");
                 AllConfig.IsMouseMode = IsMouseMode;
                 // Pen control mode is on only in mouse mode when the middle-button command is 0.
@@ -435,9 +428,6 @@ namespace BrireVex
 
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            const int WM_MOUSEACTIVATE = 0x0021;
-            const int MA_NOACTIVATE = 3;
-            const int WM_MOUSEWHEEL = 0x0208;
 
             if (msg == NOTIFY_SINGLE_RECOG_COMPLETE || msg == NOTIFY_MULTIPLE_RECOG_COMPLETE)
             {

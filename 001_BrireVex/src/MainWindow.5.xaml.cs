@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using System.Windows.Automation;
-using PPWRCTRLSETLib;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -18,13 +17,8 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using System.IO;
 using System.IO.Pipes;
-using ZXing;
-using ZXing.Common;
-using SIL.Windows.Forms.ImageToolbox;
 using System.Collections.ObjectModel;
 using System.Windows.Interop;
-using Sollano.SecurityOp;
-using Sollano.Update;
 using System.Windows.Xps.Packaging;
 using Microsoft.Win32;
 using System.Security.Policy;
@@ -876,10 +870,10 @@ namespace BrireVex
 
             MyTracer.WriteLine("RelatedPhrase 0 .. 3");
             MyTracer.WriteLine("RelatedPhrase 1");
-            // The first search is on the selection text itself, so the loop below is entered
-            // whenever that text is not empty. Each pass then widens the tail of the selection by
-            // one character and stops when that tail no longer occurs in the phrase.
-            int strIndex = MultiWordList.GetSelectionStringFromBegin(false).IndexOf(MultiWordList.GetSelectionStringFromBegin(false)[MultiWordList.GetSelectionStringFromBegin(false).Length - 1]);
+            // As for the sent text below: the last character of the selection is looked up in the
+            // phrase first, then each pass widens the tail of the selection by one character and
+            // stops when that tail no longer occurs in the phrase.
+            int strIndex = str.IndexOf(MultiWordList.GetSelectionStringFromBegin(false)[MultiWordList.GetSelectionStringFromBegin(false).Length - 1]);
             MyTracer.WriteLine("RelatedPhrase 2");
             int repeatLength = 1;
             while (strIndex >= 0)

@@ -12,7 +12,6 @@ using System.Media;
 using System.ServiceModel;
 
 using Sollano;
-using Sollano.PPService;
 using System.Windows.Interop;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;

@@ -12,8 +12,6 @@ using System.Windows.Media.Animation;
 
 using System.IO.Compression;
 using System.Security.Principal; // WindowsIdentity, WindowsPrincipal
-using PPWR;
-using PPJrCtrl;
 using System.ServiceModel;
 using System.ServiceProcess;
 

@@ -515,7 +515,10 @@ namespace BrireVex
             {
                 Hide();
                 if (miminizeWindow == null)
+                {
                     miminizeWindow = new MiniWnd();
+                    miminizeWindow.MiniBorder.MouseEnter += MiniBorder_MouseEnter;
+                }
                 miminizeWindow.Visibility = System.Windows.Visibility.Visible;
                 ImageBrush leftTag = (ImageBrush)this.FindResource("MiniTagLeft");
                 ImageBrush rightTag = (ImageBrush)this.FindResource("MiniTagRight");

@@ -3,7 +3,6 @@
 using System;
 using System.Windows.Interop;
 using Sollano;
-using PPEneityr8;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Interop;
-using Sollano.Writing;
 using System.IO.Pipes;
 
 namespace BrireVex
