@@ -40,26 +40,20 @@ namespace BrireVex
     }
 
     /// <summary>
-    /// The commands a pad button can be set to; the same order as HWPad.PadCommandEnum.
+    /// A pad button's command (AllConfig's Left/Middle/RightBtnCommand), numbered as
+    /// HWPad.PadCommandEnum; CommandNo is none.
     /// </summary>
     public enum PPCommand
     {
         CommandNo = -1,
-        NextCandidate = 0,
-        NextSymbol,
-        Backspace,
-        Delete,
-        NextLine,
-        Tab,
-        FullHalfShape,
-        InputTool,
-        AIAssistant,
-        SwitchTpReportMode,
+        AIAssistant = (int)HWPad.PadCommandEnum.AIAssistant,
     }
 
+    /// <summary>
+    /// AllConfig.AutoUpdate; 0 is manual.
+    /// </summary>
     public enum AutoUpdateType
     {
-        MANUAL_UPDATE = 0,
         AUTO_UPDATE = 1
     }
 
@@ -102,11 +96,10 @@ namespace BrireVex
         }
 
         /// <summary>
-        /// Bits of AllConfig.ShapeMode: 4 the Traditional (BIG5) table, 8 the Simplified (GB) one.
+        /// Bits of AllConfig.ShapeMode: 8 the Simplified (GB) table (4 is the Traditional one).
         /// </summary>
         public enum ShapeTable
         {
-            USE_TC_TABLE = 4,
             USE_SC_TABLE = 8
         }
     }
@@ -118,7 +111,6 @@ namespace BrireVex
         /// </summary>
         public enum UseMode
         {
-            NONE = 0,
             APPLICATION = 1
         }
     }
