@@ -27,7 +27,9 @@ namespace Tests
             public int Count { get { lock (Calls) return Calls.Count; } }
             public bool WaitFor(Func<List<(ReportStatus status, string text)>, bool> done)
             {
-                for (int i = 0; i < 100; i++)
+                // Up to 20 s: the reporter's threads come from the thread pool, which other tests
+                // keep busy.
+                for (int i = 0; i < 400; i++)
                 {
                     lock (Calls) if (done(Calls)) return true;
                     Thread.Sleep(50);
