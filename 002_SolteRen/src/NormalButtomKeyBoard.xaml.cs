@@ -15,9 +15,9 @@ namespace SolteRen
         {
             InitializeComponent();
             MainKB = (MainKBLayout)System.Windows.Application.Current.MainWindow;
-            // Order and membership matter: ButtonHeight resizes exactly these buttons, so a
+            // Order and membership matter: ButtonHeight resizes exactly these six buttons, so a
             // new bottom-row button must be added here too.
-            g_btnState = new ButtonBase[] { StatePinYin, StateHanPin, StateEnglish, btnSpace, btnSymbol, btnChange, btnSymbolPage, btnClose };
+            g_btnState = new ButtonBase[] { StatePinYin, StateHanPin, StateEnglish, btnSpace, btnSymbol, btnClose };
         }
 
         private void NumberKeyBoardChange(object sender, RoutedEventArgs e)
@@ -58,8 +58,6 @@ namespace SolteRen
             StateEnglish.Visibility = Visibility.Hidden;
             btnSpace.Visibility = Visibility.Hidden;
             btnSymbol.Visibility = Visibility.Hidden;
-            btnChange.Visibility = Visibility.Hidden;
-            btnSymbolPage.Visibility = Visibility.Hidden;
         }
 
         /// <summary>

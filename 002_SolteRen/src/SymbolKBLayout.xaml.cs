@@ -103,6 +103,7 @@ namespace SolteRen
             {
                 BtnGraph.Foreground = this.g_Checkbrush;
                 DynamicLayOut(strGraph);
+                nCaptionClickIndex = 0;
             }
         }
         //-----------------------------------------
