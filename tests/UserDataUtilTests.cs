@@ -68,5 +68,15 @@ namespace Tests
             Assert.True(loaded.AutoRun);
             Assert.Equal(new AllConfig().UILang, loaded.UILang);
         }
+
+        [Fact]
+        public void SettingsDialogCopy_RecognitionModeChangedOnTheCopy_LeavesTheSettings()
+        {
+            AllConfig config = new AllConfig();
+            AllConfig dlgConfig = new AllConfig();
+            ObjectCopier.CopyProperties<AllConfig>(config, dlgConfig);
+            dlgConfig.recogConfig.RecogJapanese = true;
+            Assert.False(config.recogConfig.RecogJapanese);
+        }
     }
 }

@@ -376,6 +376,15 @@ namespace BrireVex
         }
 
         /// <summary>
+        /// penStyle's width, for the settings dialog's binding; saved within penStyle.
+        /// </summary>
+        public int PenWidth
+        {
+            get { return m_penStyle.iPenWidth; }
+            set { Set(ref m_penStyle.iPenWidth, value, "PenWidth"); }
+        }
+
+        /// <summary>
         /// Pause after the last stroke before recognition, in ms.
         /// </summary>
         private int m_RecogTimeout = 300;
@@ -402,12 +411,15 @@ namespace BrireVex
             set { Set(ref m_WritingPadWritingType, value, "WritingPadWritingType"); }
         }
 
+        /// <summary>
+        /// Set as a copy, so the settings dialog's copy (ObjectCopier.CopyProperties) holds its own.
+        /// </summary>
         private RecogConfig m_recogConfig = new RecogConfig();
         [DataMember]
         public RecogConfig recogConfig
         {
             get { return m_recogConfig; }
-            set { Set(ref m_recogConfig, value, "recogConfig"); }
+            set { Set(ref m_recogConfig, ObjectCopier.Clone(value), "recogConfig"); }
         }
 
         /// <summary>
@@ -442,6 +454,7 @@ namespace BrireVex
     /// written before (context) and the resolution of the writing area.
     /// </summary>
     [DataContract]
+    [System.Serializable]
     public class RecogConfig
     {
         [DataMember]

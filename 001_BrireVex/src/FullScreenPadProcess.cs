@@ -19,7 +19,10 @@ namespace BrireVex
         {
             AllConfig allConfig = (AllConfig)mainWin.FindResource("AllConfig");
             allConfig.Gestures = true;
-            allConfig.MultiRecog = true;
+            // Free and RFMode recognize several characters at once; Single and LeftRight one
+            // character per pad, as the pad widget does.
+            allConfig.MultiRecog = allConfig.FullScreenWritingType == AllConfig.WritingType.Free
+                || allConfig.FullScreenWritingType == AllConfig.WritingType.RFMode;
 
             if (mainWin.activeWritePad != null)
             {

@@ -164,7 +164,7 @@ namespace BrireVex
 
             // After the Run-key change, the shared helper is also told the new mode when it is
             // installed.
-            string exeFileWINPENJRRun = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\Quillware\\AIPPJRRun\\AIPPJRRun.exe";
+            string exeFileWINPENJRRun = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\Sollano\\AIPPJRRun\\AIPPJRRun.exe";
             if (System.IO.File.Exists(exeFileWINPENJRRun))
             {
 

@@ -361,7 +361,7 @@ namespace BrireVex
             string strContent = "";
             try
             {
-                string tempConfigFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Contoso\\AIPPJR_TempCfg\\Temp";
+                string tempConfigFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Sollano\\AIPPJR_TempCfg\\Temp";
                 if (File.Exists(Util.ApPath + "\\" + Constants.APPLICATION_CONFIG_FILENAME) == true)
                 {
                     
@@ -423,7 +423,7 @@ namespace BrireVex
             //Load version file
             VersionFile ver = ((VersionFile)this.FindResource("VersionFile"));
             try
-            { ver.Init(strContent); }
+            { ver.Init(strContent); ver.gotoFirstRule(); }
             catch (Exception ex)
             { ErrorReport(ex, ex.Message); return; }
 

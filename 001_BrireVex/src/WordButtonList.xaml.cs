@@ -153,6 +153,9 @@ namespace BrireVex
             }
             button.Background = g_HighLightBrush;
             m_btnHighLight = button;
+            // Scrolled into the row before its place is read.
+            button.BringIntoView();
+            UpdateLayout();
             strWord = m_strWordString[index].ToString();
             point = button.PointToScreen(new Point(0, 0));
             size = new Point(button.ActualWidth * Util.dpiXRatio, button.ActualHeight * Util.dpiYRatio);
@@ -183,6 +186,7 @@ namespace BrireVex
                 next = (next + 1) % m_strWordString.Length;
             }
             m_nLastIndex = next;
+            GetButton(next)?.BringIntoView();
             RaiseEvent(new WordButtonEventArgs(ButtonClickEvent, next));
         }
     }

@@ -1,8 +1,13 @@
 // Stand-in for the phrase engine (related words and phrases, phrase correction, and its own
 // custom-phrase window), a native component installed with the product on Windows and not in
 // this repository. It has no phrases: the lists it gives are empty, PhraseCorrection leaves the
-// result as it is, and it opens no window.
+// result as it is, and it opens no window: OpenCustomPhraseManager reports at once that its
+// window has closed, so the More menu comes back.
+using System;
 using System.Collections.ObjectModel;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
 
 namespace BrireVex
 {
@@ -24,7 +29,13 @@ namespace BrireVex
         public void Uninit() { }
         public void PhraseCorrection(RecogResultStructEx recogResult) { }
         public void AddFrequency(int nPhraseDB, string strPhrase, bool bAdd = false) { }
-        public void OpenCustomPhraseManager() { }
+        [DllImport("user32.dll")]
+        private static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+
+        public void OpenCustomPhraseManager()
+        {
+            PostMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, UserPhraseWindowCloseNotify, IntPtr.Zero, IntPtr.Zero);
+        }
 
         public ObservableCollection<Phrase> GetForeBackWord(string str, ForeBack foreBack)
         {
