@@ -60,12 +60,19 @@ namespace Tests
         }
 
         [Fact]
-        public void UIStrings_ShippedTableForCHT_IdForALanguageWithoutTable()
+        public void UIStrings_ShippedTablesHoldEveryCHTKey_IdForALanguageWithoutTable()
         {
             PPMLang lang = new PPMLang();
             Assert.Equal("這將關閉智慧書寫板輸入工具。\n確定要關閉嗎？", lang.GetStringByLang(PPMLang.Lang.zhTW, PPMLang.StrID.IDS_CLOSE_CONFIRM));
             Assert.Equal("關閉自動更新", lang.GetStringByLang(PPMLang.Lang.zhTW, "IDS_DISABLE_AUTO_UPDATE"));
             Assert.Equal("IDS_CLOSE_CONFIRM", lang.GetStringByLang(PPMLang.Lang.ko, PPMLang.StrID.IDS_CLOSE_CONFIRM));
+
+            string[] keys = System.Xml.Linq.XDocument.Load(Path.Combine(Util.ApPath, "Lang", "PPJR8LANG_CHT.xml"))
+                .Root.Elements("String").Select(s => (string)s.Attribute("ID")).ToArray();
+            foreach (PPMLang.Lang other in new[] { PPMLang.Lang.zhCN, PPMLang.Lang.en, PPMLang.Lang.ja })
+            {
+                Assert.Empty(keys.Where(key => lang.GetStringByLang(other, key) == key).Select(key => other + " " + key));
+            }
         }
 
         [Fact]
