@@ -5,7 +5,6 @@
 // window has closed, so the More menu comes back.
 using System;
 using System.Collections.ObjectModel;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 
@@ -29,12 +28,9 @@ namespace BrireVex
         public void Uninit() { }
         public void PhraseCorrection(RecogResultStructEx recogResult) { }
         public void AddFrequency(int nPhraseDB, string strPhrase, bool bAdd = false) { }
-        [DllImport("user32.dll")]
-        private static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
-
         public void OpenCustomPhraseManager()
         {
-            PostMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, UserPhraseWindowCloseNotify, IntPtr.Zero, IntPtr.Zero);
+            MainWindow.PostMessage(new WindowInteropHelper(Application.Current.MainWindow).Handle, (int)UserPhraseWindowCloseNotify, IntPtr.Zero, IntPtr.Zero);
         }
 
         public ObservableCollection<Phrase> GetForeBackWord(string str, ForeBack foreBack)

@@ -2,7 +2,6 @@
 // and insert a handwritten signature), not in this repository. There is no tool to open: Start
 // reports at once that the tool has closed, so the writing pad comes back.
 using System;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 
@@ -17,16 +16,13 @@ namespace BrireVex
         /// </summary>
         public static uint uMsgnotify = Util.RegisterWindowMessage("SCSIGN_NOTIFY_V8");
 
-        [DllImport("user32.dll")]
-        private static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
-
         public SCSign(ushort pid, ushort vid, uint type)
         {
         }
 
         public void Start(Window owner)
         {
-            PostMessage(new WindowInteropHelper(owner).Handle, uMsgnotify, new IntPtr(NOTIFY_TYPE_SIGN_CLOSE), IntPtr.Zero);
+            MainWindow.PostMessage(new WindowInteropHelper(owner).Handle, (int)uMsgnotify, new IntPtr(NOTIFY_TYPE_SIGN_CLOSE), IntPtr.Zero);
         }
 
         public void End()
