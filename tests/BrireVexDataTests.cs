@@ -76,6 +76,54 @@ namespace Tests
         }
 
         [Fact]
+        public void DeviceProfile_SidRangeUpToFFFF_EndsAtItsLastValue()
+        {
+            VersionFile ver = new VersionFile();
+            ver.Init("<profile><rule><product_id>P</product_id><sid_set>65533~65535</sid_set></rule></profile>");
+            System.Threading.Tasks.Task<System.Collections.Generic.List<ushort>> read = System.Threading.Tasks.Task.Run(() => ver.allRuleNoteSidSet());
+            Assert.True(read.Wait(5000));
+            Assert.Equal(new ushort[] { 65533, 65534, 65535 }, read.Result);
+        }
+
+        [Fact]
+        public void Symbols_CurrencySignsKeepTheirShape_SymbolPairsByPosition()
+        {
+            Assert.Equal('＃', SymbolData.ToFullShape('#'));
+            Assert.Equal('÷', SymbolData.ToFullShape('÷'));
+            Assert.Equal('¥', SymbolData.ToFullShape('¥'));
+            Assert.Equal('£', SymbolData.ToFullShape('£'));
+            Assert.Equal('~', SymbolData.ToHalfShape('～'));
+        }
+
+        [Fact]
+        public void FlyPoint_BackToTheStrokeStart_TheNewPointIsDropped()
+        {
+            FlyPointRemover.CallOnPenDown(new System.Drawing.Point(0, 0));
+            for (int x = 5; x <= 200; x += 5)
+            {
+                Assert.False(FlyPointRemover.CallOnPenMove(new System.Drawing.Point(x, 0)));
+            }
+            Assert.True(FlyPointRemover.CallOnPenMove(new System.Drawing.Point(0, 0)));
+            Assert.False(FlyPointRemover.CallOnPenMove(new System.Drawing.Point(205, 0)));
+            FlyPointRemover.CallOnPenUp(new System.Drawing.Point(205, 0));
+        }
+
+        [Fact]
+        public void CopyProperties_GetOnlyPropertyIsSkipped()
+        {
+            PadSize from = new PadSize { Width = 3 };
+            PadSize to = new PadSize();
+            ObjectCopier.CopyProperties<PadSize>(from, to);
+            Assert.Equal(3, to.Width);
+        }
+
+        public class PadSize
+        {
+            public int Width { get; set; }
+            public int Area { get { return Width * Width; } }
+        }
+
+        [Fact]
         public void BridgeMessages_EventLineParses_ActionLineSerializesAsSent()
         {
             PipeMessage message;

@@ -52,6 +52,7 @@ namespace Tests
             Assert.Equal((uint)HWPad.VKBTN.VKBTN_FULLSCREEN, touch.VkBtnArray[0].dwVkBtnID);
             Assert.Equal((uint)HWPad.VKBTN.VKBTN_EXCLAMATION, touch.VkBtnArray[11].dwVkBtnID);
             Assert.Equal(0x0000d2c3, touch.VkBtnArray[12].rtButton.Top);
+            Assert.Equal(17u, touch.VkBtnArray[12].dwVkBtnID);
 
             Assert.Null(RegUse(1, false, false, false).VkBtnArray);
         }

@@ -48,6 +48,12 @@ namespace Tests
             Assert.Equal(PronRelatedWord.PinyinType.Canton, loaded.PronPinyinType);
             Assert.Equal(9, loaded.penStyle.iPenWidth);
             Assert.True(loaded.recogConfig.RecogJapanese);
+
+            config.RecogTimeout = 900;
+            UserDataUtil.Save(config);
+            Assert.Equal(900, UserDataUtil.Load().RecogTimeout);
+            AllConfig backup = (AllConfig)UserDataUtil.LoadObject<AllConfig>(Path.Combine(m_strRoot, "Data", Environment.UserName, "BackupSettings.dat"));
+            Assert.Equal(800, backup.RecogTimeout);
         }
 
         [Fact]
@@ -67,6 +73,20 @@ namespace Tests
             Assert.Equal(defaultVersion, loaded.SettingVersion);
             Assert.True(loaded.AutoRun);
             Assert.Equal(new AllConfig().UILang, loaded.UILang);
+
+            File.WriteAllText(SettingsPath, "<AllConfig xmlns=\"http://schemas.datacontract.org/2004/07/BrireVex\"/>");
+            UserDataUtil.CheckNCopyDefaultSettings();
+            Assert.Equal(defaultVersion, UserDataUtil.Load().SettingVersion);
+        }
+
+        [Fact]
+        public void KeyboardLanguage_WrittenForTheUILanguage()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
+            InputTool.SetLang((int)PPMLang.LangEnumToLangID(PPMLang.Lang.en));
+            Assert.Equal("2", new IniFile(InputTool.iniPath).IniReadValue("KeyBoardInputLang", "KBInputLang"));
+            InputTool.SetLang((int)PPMLang.LangEnumToLangID(PPMLang.Lang.zhCN));
+            Assert.Equal("1", new IniFile(InputTool.iniPath).IniReadValue("KeyBoardInputLang", "KBInputLang"));
         }
 
         [Fact]

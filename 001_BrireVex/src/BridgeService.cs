@@ -181,6 +181,11 @@ namespace BrireVex
                 catch
                 {
                 }
+
+                // The exited helper is released before a new one is started.
+                bridgeProcess.Exited -= OnBridgeProcessExited;
+                bridgeProcess.Dispose();
+                bridgeProcess = null;
             }
 
             if (string.IsNullOrWhiteSpace(bridgePath) || !File.Exists(bridgePath))
@@ -215,8 +220,8 @@ namespace BrireVex
                 throw new InvalidOperationException("Bridge process failed to start.");
             }
 
-            // The field is assigned only after a successful Start, so a failed start leaves the
-            // previous (exited) process object in place rather than a half-started one.
+            // The field is assigned only after a successful Start, so a failed start leaves no
+            // half-started process object in it.
             bridgeProcess = currentProcess;
             MyTracer.WriteLine(string.Format("Bridge process started. pid={0}, args={1}", bridgeProcess.Id, startInfo.Arguments));
         }
@@ -321,7 +326,15 @@ namespace BrireVex
                     continue;
                 }
 
-                HandleIncomingMessage(message);
+                // A subscriber that throws is logged; the loop goes on reading.
+                try
+                {
+                    HandleIncomingMessage(message);
+                }
+                catch (Exception ex)
+                {
+                    MyTracer.WriteLine("Bridge event handler failed: " + ex);
+                }
             }
 
             if (!stopping)
@@ -555,6 +568,20 @@ namespace BrireVex
                 try
                 {
                     loopCancellation.Cancel();
+                }
+                catch
+                {
+                }
+            }
+
+            // A reconnect attempt under way ends before the pipe and the helper are released, so
+            // a pipe or helper it opens is released below as well.
+            Task pendingReconnect = reconnectTask;
+            if (pendingReconnect != null)
+            {
+                try
+                {
+                    pendingReconnect.Wait(DefaultConnectTimeoutMs + 2000);
                 }
                 catch
                 {

@@ -98,7 +98,7 @@ namespace BrireVex
             if (iUISizeLevel <= 0.0)
                 return 30.5;
 
-            return (int)(iUISizeLevel * 0.0865);
+            return (Double)(int)(iUISizeLevel * 0.0865);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

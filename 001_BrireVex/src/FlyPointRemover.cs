@@ -190,10 +190,8 @@ namespace BrireVex
                 }
                 if (pass1_flag == 1)
                 {
-                    // Remove deletes the first point equal to pt. If the pen had already been at
-                    // exactly those coordinates earlier in the stroke, that earlier point is
-                    // removed instead of the last one.
-                    mLsStroke.Remove(pt);
+                    // The point just added, the last one, is dropped.
+                    mLsStroke.RemoveAt(mLsStroke.Count - 1);
                     return true;
                 }
             }

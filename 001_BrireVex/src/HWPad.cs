@@ -521,9 +521,8 @@ namespace BrireVex
                     }
                     else
                     {
-                        // In this table cases 0 to 11 set IDs, but entry 12 has no case. It keeps
-                        // whatever dwVkBtnID the freshly allocated array holds, which is 0
-                        // (VKBTN_FULLSCREEN). Its rectangle covers the whole bottom band.
+                        // Entry 12, the last rectangle, spans the whole bottom band and gets ID 17,
+                        // as in the table above.
                         for (int j = 0; j < ExtendVirtualButtonRects.Length; j++)
                         {
                             switch (j)
@@ -576,6 +575,9 @@ namespace BrireVex
                                     aioWinTouch.VkBtnArray[i].dwVkBtnID = (uint)VKBTN.VKBTN_EXCLAMATION;
                                     break;
 
+                                case 12:
+                                    aioWinTouch.VkBtnArray[i].dwVkBtnID = 17;
+                                    break;
                             }
                             aioWinTouch.VkBtnArray[i].rtButton = ExtendVirtualButtonRects[j];
 

@@ -4,7 +4,7 @@ using System.Text;
 namespace BrireVex
 {
     /// <summary>
-    /// Reads an ini file through kernel32's GetPrivateProfileString.
+    /// Reads and writes an ini file through kernel32's Get/WritePrivateProfileString.
     /// </summary>
     public class IniFile
     {
@@ -12,6 +12,9 @@ namespace BrireVex
 
         [DllImport("kernel32")]
         private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
+
+        [DllImport("kernel32")]
+        private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
 
         public IniFile(string strPath)
         {
@@ -26,6 +29,11 @@ namespace BrireVex
             StringBuilder temp = new StringBuilder(255);
             GetPrivateProfileString(section, key, "", temp, 255, m_strPath);
             return temp.ToString();
+        }
+
+        public void IniWriteValue(string section, string key, string value)
+        {
+            WritePrivateProfileString(section, key, value, m_strPath);
         }
     }
 }

@@ -22,7 +22,11 @@ namespace BrireVex
         public static void SetLang(int uiLang)
         {
             IniFile inifile = new IniFile(iniPath);
-            inifile.IniReadValue("KeyBoardInputLang", "KBInputLang");
+            // uiLang is the LCID; the ini holds the keyboard's layout number for it (0 Zhuyin,
+            // 1 Hanyu pinyin, 2 English), chosen as the keyboard chooses it from the system language.
+            string strModel = uiLang == 0x0804 ? "1" : (uiLang == 0x0409 ? "2" : "0");
+            if (inifile.IniReadValue("KeyBoardInputLang", "KBInputLang") != strModel)
+                inifile.IniWriteValue("KeyBoardInputLang", "KBInputLang", strModel);
         }
 
         public static void Run()

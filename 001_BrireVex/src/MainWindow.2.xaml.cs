@@ -164,10 +164,10 @@ namespace BrireVex
                     if (LHStatus == ServiceControllerStatus.Running)
                     {
                         MyTracer.WriteLine("ServiceControllerStatus.Running");
-                        // This wait has no timeout and runs on the UI thread. If the monitor
-                        // service is running but EvritraTSFAP never appears, Window_Loaded blocks
-                        // here forever.
-                        while (Process.GetProcessesByName("EvritraTSFAP").Length == 0)
+                        // This wait runs on the UI thread; if the monitor service is running but
+                        // EvritraTSFAP does not appear, Window_Loaded goes on after 30 seconds.
+                        int nWait = 0;
+                        while (Process.GetProcessesByName("EvritraTSFAP").Length == 0 && nWait++ < 30)
                         {
                             MyTracer.WriteLine("Sleep(1000)");
                             Thread.Sleep(1000);

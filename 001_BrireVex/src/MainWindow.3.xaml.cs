@@ -80,7 +80,7 @@ namespace BrireVex
             else
             {
                 padWidth = pageWidth * FullScreenRatio;
-                padHeight = padWidth * WritePadRatio;
+                padHeight = padWidth / WritePadRatio;
             }
             // The rect is centred on the primary screen, so its left and top edges are half the
             // leftover space.
@@ -92,8 +92,8 @@ namespace BrireVex
 
             MiddleLineForDoubleGridWriting.AllowsTransparency = true;
             // The popup is anchored at the horizontal centre of the page, so the dashed line falls
-            // on the middle of the pad.
-            MiddleLineForDoubleGridWriting.PlacementRectangle = new Rect((pageWidth / 2.0), 0, 0, 0);
+            // on the middle of the pad; like the line below it is given in device-independent units.
+            MiddleLineForDoubleGridWriting.PlacementRectangle = new Rect((pageWidth / 2.0) / Util.dpiXRatio, 0, 0, 0);
             Line middleLine = new Line();
             middleLine.X1 = 0;
             middleLine.X2 = 2;
@@ -572,8 +572,8 @@ namespace BrireVex
                     }
                 }
                 // Symbol indices are offset by 15 so they follow the candidate indices in one
-                // numbering.
-                return (15 + indexOfFirstSymbol);
+                // numbering; a miss stays -1.
+                return indexOfFirstSymbol < 0 ? -1 : (15 + indexOfFirstSymbol);
             }
         }
     }

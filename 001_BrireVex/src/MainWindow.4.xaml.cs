@@ -453,6 +453,10 @@ namespace BrireVex
                     if (rrsEx == null)
                     {
                         MyTracer.WriteLine("rrsEx==null");
+                        // No result to process: input is re-enabled and the message handled.
+                        mEnableHWPad = true;
+                        handled = true;
+                        return IntPtr.Zero;
                     }
                     else
                     {
@@ -723,15 +727,16 @@ namespace BrireVex
                         //1.確認 Service State 是否為running, 是的話等待 “EvritraTSFAP” IM 啟動
                         ServiceControllerStatus serviceControllerStatus = new ServiceControllerStatus();
                         // If the monitor service is installed and running, the UI thread blocks,
-                        // polling once a second, until a EvritraTSFAP process exists. There is no
-                        // upper limit on the wait.
+                        // polling once a second, until a EvritraTSFAP process exists, for at most
+                        // 30 seconds.
                         if (Util.IsServiceInstalled("Evritra Handwriting Monitor", ref serviceControllerStatus) == true)
                         {
                             MyTracer.WriteLine("IsServiceInstalled(Evritra Handwriting Monitor) == true");
                             if (serviceControllerStatus == ServiceControllerStatus.Running)
                             {
                                 MyTracer.WriteLine("ServiceControllerStatus.Running");
-                                while (System.Diagnostics.Process.GetProcessesByName("EvritraTSFAP").Length == 0)
+                                int nWait = 0;
+                                while (System.Diagnostics.Process.GetProcessesByName("EvritraTSFAP").Length == 0 && nWait++ < 30)
                                 {
                                     MyTracer.WriteLine("Sleep(1000)");
                                     System.Threading.Thread.Sleep(1000);

@@ -223,6 +223,7 @@ namespace BrireVex
             // A '\0' marks an empty candidate slot, so the click is ignored.
             if (wordStr == '\0')
             {
+                Util.ReleaseCommandLock(Util.CommandChannel.WORD_CLICK_CHANNEL);
                 return;
             }
 
@@ -316,6 +317,7 @@ namespace BrireVex
                 char wordStr = rccw.WordString[1].ToString()[0];
                 if (wordStr == '\0')
                 {
+                    Util.ReleaseCommandLock(Util.CommandChannel.WORD_CLICK_CHANNEL);
                     return;
                 }
 
@@ -386,6 +388,7 @@ namespace BrireVex
             char wordStr = rccw.WordString[args.index].ToString()[0];
             if (wordStr == '\0')
             {
+                Util.ReleaseCommandLock(Util.CommandChannel.WORD_CLICK_CHANNEL);
                 return;
             }
 
@@ -456,6 +459,7 @@ namespace BrireVex
                 char wordStr = rccw.WordString[args.index].ToString()[0];
                 if (wordStr == '\0')
                 {
+                    Util.ReleaseCommandLock(Util.CommandChannel.WORD_CLICK_CHANNEL);
                     return;
                 }
 
@@ -604,6 +608,7 @@ namespace BrireVex
             string word = rpbb.WordString[args.index].ToString();
             if (word.Length == 0)
             {
+                Util.ReleaseCommandLock(Util.CommandChannel.WORD_CLICK_CHANNEL);
                 return;
             }
             char firstChar = word[0];
@@ -895,6 +900,7 @@ namespace BrireVex
             // append, so nothing is sent.
             if (str.Length == repeatLength - 1)
             {
+                Util.ReleaseCommandLock(Util.CommandChannel.WORD_CLICK_CHANNEL);
                 return;
             }
 

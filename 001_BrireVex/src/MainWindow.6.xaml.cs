@@ -109,10 +109,13 @@ namespace BrireVex
             }
 
             WordRecogResult wrr = CandidateWords.GetRecogData();
-            // With no recognition result there is nothing to learn. btnMore stays disabled and the
-            // window flag stays set in this case, because no dialog opens and so AIDlg_Closed
-            // never runs to reset them.
-            if (wrr == null) return;
+            // With no recognition result there is nothing to learn; no dialog opens, so btnMore and
+            // the window flag are reset here as AIDlg_Closed resets them.
+            if (wrr == null)
+            {
+                AIDlg_Closed(null, null);
+                return;
+            }
 
             AllConfig config = (AllConfig)FindResource("AllConfig");
             AISettingDlg AIDlg = new AISettingDlg();

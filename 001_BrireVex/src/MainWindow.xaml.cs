@@ -319,7 +319,7 @@ namespace BrireVex
             }
             // The input language must be set after UILang is chosen, because it reads the value
             // just assigned.
-            InputTool.SetLang(allConfig.UILang);
+            InputTool.SetLang((int)PPMLang.LangEnumToLangID((PPMLang.Lang)allConfig.UILang));
             allConfig.NowVersion = 900;
             allConfig.AutoHideWindow = true;
             allConfig.AutoBackUp = true;

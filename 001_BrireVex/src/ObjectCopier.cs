@@ -157,6 +157,11 @@ namespace BrireVex
                     for (int i = 0; i < fromFields.Length; i++)
                     {
                         fromField = fromFields[i];
+                        // A property without a setter (get-only or computed) is not copied.
+                        if (!fromField.CanWrite)
+                        {
+                            continue;
+                        }
 
                         // Properties of one shared type are used for both objects, so both records
                         // must be of that type or derived from it.

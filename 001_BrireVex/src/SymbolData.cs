@@ -12,7 +12,7 @@ namespace BrireVex
         /// <summary>
         /// Two chars total 10 chars
         /// </summary>
-        public static string HalfShapeSymbol = ",'.?;:!\"()$@&/-'\n+-*﹨<>=%{}\n[]「」#~¥￦£¢\n";
+        public static string HalfShapeSymbol = ",'.?;:!\"()$@&/-'\n+-*﹨<>=%{}\n[]「」#~÷¥￦£\n";
 
         /// <summary>
         /// Converts a symbol character to its full-width equivalent.

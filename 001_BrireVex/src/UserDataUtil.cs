@@ -114,8 +114,8 @@ namespace BrireVex
 					return;
 				}
 			}
-			// The old file is parsed before it is deleted below, because its AutoRun node is
-			// written into the replacement afterwards.
+			// The old file is parsed before it is deleted below, because its AutoRun node, where
+			// it has one, is written into the replacement afterwards.
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.Load(s);
 			XmlDocument xmlDocument2 = new XmlDocument();
@@ -142,7 +142,10 @@ namespace BrireVex
 				}
 				XmlDocument xmlDocument3 = new XmlDocument();
 				xmlDocument3.Load(PathManager.GetFullPath(PathManager.PathType.FILE_USER_SETTTING));
-				xmlDocument3.SelectSingleNode("//brirevex:AutoRun", xmlNamespaceManager).InnerText = xmlNode3.InnerText;
+				if (xmlNode3 != null)
+				{
+					xmlDocument3.SelectSingleNode("//brirevex:AutoRun", xmlNamespaceManager).InnerText = xmlNode3.InnerText;
+				}
 				xmlDocument3.Save(PathManager.GetFullPath(PathManager.PathType.FILE_USER_SETTTING));
 			}
 		}
@@ -240,7 +243,7 @@ namespace BrireVex
 					bool flag2 = File.Exists(text);
 					if (flag2)
 					{
-						File.Replace(text, objPath, null);
+						File.Copy(objPath, text, true);
 					}
 					else
 					{
@@ -276,7 +279,7 @@ namespace BrireVex
 					bool flag4 = useBackup;
 					if (flag4)
 					{
-						File.Replace(objPath, text, null);
+						File.Replace(text, objPath, null);
 					}
 				}
 				catch (ObjectDisposedException ex3)
@@ -285,7 +288,7 @@ namespace BrireVex
 					bool flag5 = useBackup;
 					if (flag5)
 					{
-						File.Replace(objPath, text, null);
+						File.Replace(text, objPath, null);
 					}
 				}
 				catch (IOException ex4)
@@ -297,7 +300,7 @@ namespace BrireVex
 						bool flag7 = File.Exists(objPath);
 						if (flag7)
 						{
-							File.Replace(objPath, text, null);
+							File.Replace(text, objPath, null);
 						}
 						else
 						{
@@ -361,6 +364,7 @@ namespace BrireVex
 					string fileName2 = Path.GetFileName(text);
 					string sourceFolder2 = text;
 					string destFolder2 = Path.Combine(destFolder, fileName2);
+					Directory.CreateDirectory(destFolder2);
 					UserDataUtil.CopyFolder(sourceFolder2, destFolder2);
 				}
 			}

@@ -265,9 +265,9 @@ namespace BrireVex
 				{
 					ushort num = ushort.Parse(array[0], NumberStyles.HexNumber);
 					ushort num2 = ushort.Parse(array[array.Length - 1], NumberStyles.HexNumber);
-					for (ushort num3 = num; num3 <= num2; num3 += 1)
+					for (int num3 = num; num3 <= num2; num3 += 1)
 					{
-						list.Add(num3);
+						list.Add((ushort)num3);
 					}
 				}
 				result = list;
@@ -333,9 +333,9 @@ namespace BrireVex
 				{
 					ushort num = ushort.Parse(array[0]);
 					ushort num2 = ushort.Parse(array[array.Length - 1]);
-					for (ushort num3 = num; num3 <= num2; num3 += 1)
+					for (int num3 = num; num3 <= num2; num3 += 1)
 					{
-						list.Add(num3);
+						list.Add((ushort)num3);
 					}
 				}
 				result = list;
