@@ -80,6 +80,24 @@ namespace Tests
         }
 
         [Fact]
+        public void Calibration_KeptPerDevice_ListsLongerThan255Characters_SuccessOverBadHistory()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
+            HWPad.AioGD_GetHWID first = new HWPad.AioGD_GetHWID { usPid = 0x1234, usVid = 0x5678, usSecurityID = 9 };
+            BrireVex.Utilities.WriteCalibrationInfo.WriteInfo(first, true);
+            for (ushort pid = 1; pid <= 40; pid++)
+            {
+                BrireVex.Utilities.WriteCalibrationInfo.WriteInfo(new HWPad.AioGD_GetHWID { usPid = pid, usVid = 0x5678, usSecurityID = 9 }, false);
+            }
+            Assert.True(BrireVex.Utilities.WriteCalibrationInfo.GetHaveCalibration(first));
+
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(SettingsPath), "CalibrationInfo.ini"),
+                "[DEVICEEVERFIND]\nPID=0x1;0x2\nVID=0x5678\nSID=9\nCalibrationSuccess=0\n");
+            BrireVex.Utilities.WriteCalibrationInfo.WriteInfo(first, true);
+            Assert.True(BrireVex.Utilities.WriteCalibrationInfo.GetHaveCalibration(first));
+        }
+
+        [Fact]
         public void KeyboardLanguage_WrittenForTheUILanguage()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));

@@ -52,9 +52,10 @@ namespace BrireVex
             if (resource == null)
                 return;
 
+            // The GDI+ image is released with the stream once the frames are read.
             using (var stream = resource.Stream)
+            using (var gif = System.Drawing.Image.FromStream(stream))
             {
-                var gif = System.Drawing.Image.FromStream(stream);
 
                 var dimension = new FrameDimension(gif.FrameDimensionsList[0]);
                 var frameCount = gif.GetFrameCount(dimension);

@@ -339,9 +339,8 @@ namespace BrireVex
                         userCfg = new CyvoVio.OnlineUpdateData();
                     }
                     ObjectCopier.CopyProperties(userCfg, updateConfig);
-                    // This flag is set on userCfg after it has already been copied into
-                    // updateConfig, so the copy does not carry this value.
-                    userCfg.isAutoUpdate = (cfgFromFile.AutoUpdate > 0);
+                    // The saved settings decide the auto-update choice of the copy in use.
+                    updateConfig.isAutoUpdate = (cfgFromFile.AutoUpdate > 0);
                 }
                 catch (SerializationException serExp)
                 {

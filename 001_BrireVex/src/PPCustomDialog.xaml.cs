@@ -156,6 +156,8 @@ namespace BrireVex
                 image1.Visibility = Visibility.Visible;
 
                 btnNo.Visibility = System.Windows.Visibility.Collapsed;
+                // The call below sets No from the style, so the image dialog asks it to stay hidden.
+                buttonStyle |= PPCustomDialog.WITHOUT_NO_BUTTON;
             }
 
             return ShowCustomDialog(text, caption, buttonStyle);

@@ -200,7 +200,7 @@ namespace BrireVex
             LANGCODE_KSC = 5
         }
         private const string DllPath = @"tts.dll";
-        private delegate void PlaySoundDelegate(int soundType);
+        private delegate void PlaySoundDelegate(int soundType, ushort[] usText);
         private static ushort[] usTempStr;
         private static uint dwSID = 0;
         public enum SoundType
@@ -251,10 +251,10 @@ namespace BrireVex
             try
             {
                 // Playback is queued at SystemIdle on the current thread's dispatcher so the
-                // caller returns first; the text is passed through the static usTempStr, so a
-                // later call made before playback overwrites it.
+                // caller returns first; each request carries its own text, so a later call made
+                // before playback does not change it.
                 System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.SystemIdle
-                    , new PlaySoundDelegate(BackgroundPlaySound), (int)type);
+                    , new PlaySoundDelegate(BackgroundPlaySound), (int)type, usTempStr);
             }
             catch (TypeLoadException ex)
             {
@@ -262,10 +262,9 @@ namespace BrireVex
             }
         }
 
-        static void BackgroundPlaySound(int soundType)
+        static void BackgroundPlaySound(int soundType, ushort[] usText)
         {
-            // Reads the shared buffer at play time, not at the time of the request.
-            TTS_PPPlayStrSoundW(dwSID, usTempStr, soundType);
+            TTS_PPPlayStrSoundW(dwSID, usText, soundType);
         }
         
         public static void PlayWordSound(Char cTarget, SoundType type)

@@ -36,19 +36,19 @@ namespace BrireVex
                 DpiY = 1;
             }
             // Scale is physical pixels per device-independent unit, e.g. 1080 / 720 = 1.5. Pos and
-            // TargetSize are in pixels, while Left and Top are not.
+            // TargetSize are already in pixels, while Left and Top are not.
             double Scale = ResolutionY / DpiY;
             if (Scale == 0)
             {
                 Scale = 1;
             }
-            this.Left = (Pos.X - (this.Width * Scale - TargetSize.X * Scale) * 0.5) / Scale;
+            this.Left = (Pos.X - (this.Width * Scale - TargetSize.X) * 0.5) / Scale;
             // The tip goes above the target when it fits below the screen top, otherwise below the
             // target.
             if(Pos.Y - this.Height * Scale > 0)
                 this.Top = (Pos.Y - this.Height * Scale) / Scale;
             else
-                this.Top = (Pos.Y + TargetSize.Y * Scale) / Scale;
+                this.Top = (Pos.Y + TargetSize.Y) / Scale;
             if(delayLoadDocumentTimer == null)
             {
                 delayLoadDocumentTimer = new DispatcherTimer();

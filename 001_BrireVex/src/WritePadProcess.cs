@@ -169,10 +169,12 @@ namespace BrireVex
             AllConfig allConfig = (AllConfig)mainWin.FindResource("AllConfig");
             allConfig.recogConfig.ResolutionWidth = (int)mainWin.WritingPadMappingRect.Width;
             allConfig.recogConfig.ResolutionHeight = (int)mainWin.WritingPadMappingRect.Height;
-            // Unlike the resize path, this assumes a pad exists.
-            mainWin.activeWritePad.SetRecogConfig(allConfig);
-            mainWin.activeWritePad.Move((int)(mainWin.Left * Util.dpiXRatio + mainWin.WritingPadMappingRect.Left),
+            // As in the resize path, a pad that could not be created leaves only the config updated.
+            if (mainWin.activeWritePad != null) {
+                mainWin.activeWritePad.SetRecogConfig(allConfig);
+                mainWin.activeWritePad.Move((int)(mainWin.Left * Util.dpiXRatio + mainWin.WritingPadMappingRect.Left),
                 (int)(mainWin.Top * Util.dpiYRatio + mainWin.WritingPadMappingRect.Top), (int)mainWin.WritingPadMappingRect.Width, (int)mainWin.WritingPadMappingRect.Height);
+            }
         }
 
         public override void WritingPadTimeout(RecogPad pad)

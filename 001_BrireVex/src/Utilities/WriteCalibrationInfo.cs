@@ -23,10 +23,17 @@ namespace BrireVex.Utilities
 
         private static string ReadINI(string Key, string Section)
         {
-            StringBuilder temp = new StringBuilder(255);
-            // Returns "" if the key is missing; values longer than 254 characters are cut off,
-            // which caps the total length of the ';' lists.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, CalibrationInfoPath);
+            int nSize = 255;
+            StringBuilder temp = new StringBuilder(nSize);
+            // Returns "" if the key is missing; a value that fills the buffer is read again into
+            // one twice as large, so the ';' lists are never cut off.
+            int i = GetPrivateProfileString(Section, Key, "", temp, nSize, CalibrationInfoPath);
+            while (i == nSize - 1)
+            {
+                nSize *= 2;
+                temp = new StringBuilder(nSize);
+                i = GetPrivateProfileString(Section, Key, "", temp, nSize, CalibrationInfoPath);
+            }
             return temp.ToString();
         }
 
@@ -106,9 +113,8 @@ namespace BrireVex.Utilities
             {
                 //Have empty. Bad format.
                 WriteINIwithSection(strPID, strVID, strSID, bCalibrationSuccess ? "1" : "0", "DEVICEEVERFIND");
-                // This overwrites the DEVICENOW entry written above with "0", even when
-                // calibration succeeded.
-                WriteINIwithSection(strPID, strVID, strSID, "0", "DEVICENOW");
+                // DEVICENOW keeps this calibration's result.
+                WriteINIwithSection(strPID, strVID, strSID, bCalibrationSuccess ? "1" : "0", "DEVICENOW");
             }
         }
 
