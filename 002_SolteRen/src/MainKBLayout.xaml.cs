@@ -190,10 +190,10 @@ namespace SolteRen
                 if (szProfile.Length > 0)
                 {
                     strSubItem = szProfile.ToString().Split(',');
-                    dLeft = Convert.ToDouble(strSubItem[0]);
-                    dTop = Convert.ToDouble(strSubItem[1]);
-                    dWidth = Convert.ToDouble(strSubItem[2]);
-                    dHeight = Convert.ToDouble(strSubItem[3]);
+                    dLeft = Convert.ToDouble(strSubItem[0], System.Globalization.CultureInfo.InvariantCulture);
+                    dTop = Convert.ToDouble(strSubItem[1], System.Globalization.CultureInfo.InvariantCulture);
+                    dWidth = Convert.ToDouble(strSubItem[2], System.Globalization.CultureInfo.InvariantCulture);
+                    dHeight = Convert.ToDouble(strSubItem[3], System.Globalization.CultureInfo.InvariantCulture);
                     bPositon = true;
                 }
                 
@@ -572,8 +572,10 @@ namespace SolteRen
               
                  // The value is saved as Left,Top,Width,Height joined by commas, for example
                  // "115,115,657.38,265.59".
-                 string strShowRect = this.Left+ "," + this.Top + "," +
-                                 (this.Width).ToString() + "," + (this.Height).ToString();
+                 // The numbers are written in the invariant culture, so a decimal comma never
+                 // splits one of them.
+                 string strShowRect = this.Left.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + this.Top.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," +
+                                 (this.Width).ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + (this.Height).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                 {
                     win32api.WritePrivateProfileString("KeyBoardInputLang", "KBInputLang", Convert.ToString(nCurrentKeyBoard), m_strIniPath);
@@ -584,7 +586,9 @@ namespace SolteRen
             {
                 System.Windows.MessageBox.Show(ex.Message);
             }
-            // Close sits outside the try, so the window closes even when saving fails.
+            // Close sits outside the try, so the window closes even when saving fails. The display
+            // handler goes with the window.
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
             Close();
         }
         /// <summary>

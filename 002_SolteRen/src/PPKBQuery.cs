@@ -242,9 +242,10 @@ namespace SolteRen
 			// 查询字符
 			KB_input_word.szKBWord = InputSymbols;
 			// 拼音长度
-			KB_input_word.nKBLen = InputSymbols.Length;
+			KB_input_word.nKBLen = Math.Min(InputSymbols.Length, INPUT_MAX_PARA - 1);
             // Input has no try/catch, so a native load failure propagates to the caller; szKBWord
-            // is marshalled into an 8-char buffer, so input past that is cut to fit.
+            // is marshalled into an 8-char buffer, so input past 7 chars is cut to fit, and the
+            // length above counts what is sent.
             int nKB_SearchAssociateLen = 0;
 			// 进行查询查询
             nKB_SearchAssociateLen = KB_Input(dwServiceID, KB_input_word, ref kbout);

@@ -23,14 +23,14 @@ namespace SolteRen
 
     public partial class SymbolKBLayout : UserControl
     {
-        private string[] strGraph;
-        private string[] strSquare;
-        private string[] strMath;
-        private string[] strAlphabet;
-        private string[] strHiragana;
-        private string[] strKatakana;
-        private string[] strParentheses;
-        private string[] strGeneral;
+        private string[] strGraph = { "" };
+        private string[] strSquare = { "" };
+        private string[] strMath = { "" };
+        private string[] strAlphabet = { "" };
+        private string[] strHiragana = { "" };
+        private string[] strKatakana = { "" };
+        private string[] strParentheses = { "" };
+        private string[] strGeneral = { "" };
         private string[][] strAllSymbolItem;
         private Button[] btnVkKeyBoardLang;
         private Button[] btnSymbolObject;
@@ -244,8 +244,9 @@ namespace SolteRen
 
         public void KeyBoardInitInit()
         {
-            SQLiteConnection Conn;
+            SQLiteConnection Conn = null;
             SQLiteCommand Cmd;
+            SQLiteDataReader dr = null;
             try
             {
                 // The connection string names the database file by a relative path, so the current
@@ -255,7 +256,7 @@ namespace SolteRen
                 Conn.Open();
 
                 Cmd = new SQLiteCommand("Select * From GraphSymbol", Conn);
-                SQLiteDataReader dr = Cmd.ExecuteReader();
+                dr = Cmd.ExecuteReader();
 
                 // Only the first row is read, and each column holds one group as a comma-separated
                 // list. An empty column splits into one empty string, so that group shows on a
@@ -277,10 +278,17 @@ namespace SolteRen
             }
             catch (System.Exception ex)
             {
-                // On any failure the message is logged and any group not yet read stays null.
+                // On any failure the message is logged and any group not yet read keeps its single
+                // blank key.
                 App app = (App)System.Windows.Application.Current;
 
                 app.m_cDebug.WriteLine(ex.Message);
+            }
+            finally
+            {
+                // The reader and the connection are closed on the failure path as well.
+                if (dr != null) dr.Close();
+                if (Conn != null) Conn.Close();
             }
         }
         //--------------------------------------------
