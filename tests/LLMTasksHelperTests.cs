@@ -75,5 +75,22 @@ namespace Tests
                 Assert.Equal(new[] { (ReportStatus.Reporting, "A"), (ReportStatus.Failed, "err") }, rec.Calls);
             }
         }
+
+        [Fact]
+        public void Reporter_ChunkRightAfterSleep_IsStillDelivered()
+        {
+            var rec = new Recorder();
+            using (var reporter = new BGReporter(100, rec.Report))
+            {
+                reporter.Create();
+                Thread.Sleep(200);
+                reporter.Sleep();
+                reporter.AssignReport(ReportStatus.Reporting, "next");
+                reporter.AssignReport(ReportStatus.Finished, "");
+
+                Assert.True(rec.WaitFor(c => c.Exists(x => x.status == ReportStatus.Finished)));
+                Assert.Equal((ReportStatus.Reporting, "next"), rec.Calls[0]);
+            }
+        }
     }
 }

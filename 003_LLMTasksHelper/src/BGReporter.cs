@@ -32,6 +32,22 @@ namespace LLMTasksHelper
                     resultChecker = new BackgroundWorker();
                     resultChecker.WorkerSupportsCancellation = true;
                     resultChecker.DoWork += ResultChecker_DoWork;
+                    // A chunk queued while a cancelled checker was still ending is taken by a new
+                    // checker.
+                    resultChecker.RunWorkerCompleted += (s, e) =>
+                    {
+                        try
+                        {
+                            if (!resultQueue.IsEmpty)
+                            {
+                                resultChecker.RunWorkerAsync();
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Tracer.WriteLine(ex.Message);
+                        }
+                    };
                     resultChecker.RunWorkerAsync();
                 }
             }

@@ -26,6 +26,8 @@ namespace LLMTasksHelper
                     backgroundWorker = new BackgroundWorker();
                     backgroundWorker.WorkerSupportsCancellation = true;
                     backgroundWorker.DoWork += BackgroundWorker_DoWork;
+                    // A task queued while a cancelled loop was still ending is run by a new loop.
+                    backgroundWorker.RunWorkerCompleted += (s, e) => { if (!taskQueue.IsEmpty) WakeUp(); };
                     backgroundWorker.RunWorkerAsync();
                 }
             }

@@ -26,7 +26,10 @@ namespace LLMTasksHelper
             #region SecurityKey
             // HmacSha256 signing needs at least 32 bytes of key after UTF-8 encoding, or token
             // creation throws.
-            SecurityKey securityKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(JwtKey));
+            // The key is the machine's LLMTASKS_JWT_KEY setting, so it need not ship in this binary;
+            // without the setting the built-in value is used.
+            string settingKey = Environment.GetEnvironmentVariable("LLMTASKS_JWT_KEY");
+            SecurityKey securityKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(String.IsNullOrEmpty(settingKey) ? JwtKey : settingKey));
             SigningCredentials creds = new SigningCredentials(securityKey, SecurityAlgorithms.HmacSha256);
             Tracer.WriteLine($"GenerateJWT {appInfo.USER_ID} {appInfo.PRODUCT_NAME} {appInfo.PLATFORM} {appInfo.PRODUCT_VERSION}");
             #endregion

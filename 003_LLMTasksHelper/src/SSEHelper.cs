@@ -168,6 +168,9 @@ namespace LLMTasksHelper
                 httpRequestMessage.Headers.Authorization = new AuthenticationHeaderValue("Bearer", TokenHelper.Token);
 
                 CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
+                // Published before the request is sent, so StopCurrentWork also cancels a request
+                // still waiting for the response headers.
+                g_cancellationTokenSource = _cancellationTokenSource;
                 try
                 {
                     using (HttpClient client = new HttpClient())
@@ -182,7 +185,6 @@ namespace LLMTasksHelper
                                     using (StreamReader reader = new StreamReader(stream))
                                     {
                                         Tracer.WriteLine("start ReadLineAsync...");
-                                        g_cancellationTokenSource = _cancellationTokenSource;
                                         Tracer.WriteLine($"start ReadLineAsync... {_cancellationTokenSource?.IsCancellationRequested} {reader.EndOfStream}");
                                         while (_cancellationTokenSource != null && !_cancellationTokenSource.IsCancellationRequested && !reader.EndOfStream)
                                         {
@@ -266,7 +268,10 @@ namespace LLMTasksHelper
                     Tracer.WriteLine(ex.Message);
                     Tracer.WriteLine(ex.StackTrace);
                     Tracer.WriteLine(_baseUri + task.GetEnumMemberValue());
-                    _reportWorker.AssignReport(ReportStatus.Failed, StringBuilder.GetInternalString(StringBuilder.InternalString.UNKNOWN));
+                    // A request cancelled by StopCurrentWork ends without a report, as the read
+                    // loop does.
+                    if (!_cancellationTokenSource.IsCancellationRequested)
+                        _reportWorker.AssignReport(ReportStatus.Failed, StringBuilder.GetInternalString(StringBuilder.InternalString.UNKNOWN));
                 }
                 finally
                 {
