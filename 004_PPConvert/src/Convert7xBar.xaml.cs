@@ -85,7 +85,7 @@ namespace PPConvert
             stParameter.nConvertModel = 0;
 
             //7xConvert to v8
-            m_LoadDll.ConvertALLData(ref m_stConvertPath.g_st7xConvet, ref m_stConvertPath.g_stTarget, stParameter);
+            ReportFailedStart(m_LoadDll.ConvertALLData(ref m_stConvertPath.g_st7xConvet, ref m_stConvertPath.g_stTarget, stParameter));
         }
         private void Convert7xGB()
         {
@@ -98,10 +98,23 @@ namespace PPConvert
                 stParameter.nConvertModel = 0;
 
                 //7xConvert to v8
-                m_LoadDll.ConvertALLData(ref m_stConvertGBPath.g_st7xConvet, ref m_stConvertGBPath.g_stTarget, stParameter);
+                ReportFailedStart(m_LoadDll.ConvertALLData(ref m_stConvertGBPath.g_st7xConvet, ref m_stConvertGBPath.g_stTarget, stParameter));
 
             }
         }
+        /// <summary>
+        /// A conversion the component refuses sends no progress, so its status is shown and the
+        /// dialog ends with DialogResult false once it is open.
+        /// </summary>
+        private void ReportFailedStart(Int32 nStatus)
+        {
+            if (nStatus != LoadDll.m_nRTN_SUCCESS)
+            {
+                MsgClass.MessageBoxEx(source.Handle, "ErrorCode:" + nStatus, "Convert", MB_OK);
+                Dispatcher.BeginInvoke(new Action(() => { if (IsVisible) DialogResult = false; }));
+            }
+        }
+
         /// <summary>
         /// Handles the progress message. wParam is 0 to 100 or RTN_LEARN_FILE_ERROR; any value that
         /// is neither is written straight to the bar.
@@ -110,12 +123,11 @@ namespace PPConvert
         {
             if( msg == (int)m_uRegisterMsg)
             {
-                // An error closes the dialog with DialogResult true, the same result as success,
-                // so the caller cannot tell the two apart.
+                // An error closes the dialog with DialogResult false.
                 if( wParam.ToInt32() == RTN_LEARN_FILE_ERROR)
                 {
                     MsgClass.MessageBoxEx(source.Handle, "ErrorCode:LEARN_FILE_ERROR", "Convert", MB_OK);
-                    this.DialogResult = true;
+                    this.DialogResult = false;
                     return IntPtr.Zero;
                 }
                 progressBar.Value = wParam.ToInt32();

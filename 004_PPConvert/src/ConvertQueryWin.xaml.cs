@@ -42,12 +42,11 @@ namespace PPConvert
             AppMain = (App)App.Current;
             m_stConvertPath = AppMain.m_AppConvert;
             m_stConvertGBPath = AppMain.m_AppGBConvert;
-            // With no 7.x data in either path set there is nothing to convert: Close inside the
-            // constructor runs before the window is shown; the code after it still runs on the
-            // closed instance.
+            // With no 7.x data in either path set there is nothing to convert: the window closes
+            // as soon as the startup has shown it, since a window closed here could not be shown.
             if (!m_stConvertPath.Check7xExist() && !m_stConvertGBPath.Check7xExist())
             {
-                Close();
+                Dispatcher.BeginInvoke(new Action(Close));
             }
             if (AppMain.m_strStyle.Contains("epaper"))
             {

@@ -256,7 +256,13 @@ namespace PPConvert
             } 
             else if (e.Error != null) 
             { 
-                
+                // A worker exception, such as a backup folder that cannot be created, ends the
+                // dialog with its message and gives the parent back.
+                progressBar.Value = 0;
+                this.Visibility = Visibility.Hidden;
+                MsgClass.MessageBoxEx(source.Handle, e.Error.Message, "", MB_OK);
+                m_winParent.Visibility = Visibility.Visible;
+                this.DialogResult = false;
             } 
             else 
             {
@@ -288,7 +294,16 @@ namespace PPConvert
                     stParameter.IsProgressBar = false;
                     stParameter.IsUserPhraseConvert = true;
                     stParameter.nConvertModel = (int)ConvertModel.NewToNew;
-                    m_LoadDll.ConvertALLData(ref m_stConvert.g_stSource, ref m_stConvert.g_stTarget, stParameter);
+                    // A conversion the component refuses sends no progress: its status is shown and
+                    // the dialog ends, as on a learn-file error.
+                    Int32 nStatus = m_LoadDll.ConvertALLData(ref m_stConvert.g_stSource, ref m_stConvert.g_stTarget, stParameter);
+                    if (nStatus != LoadDll.m_nRTN_SUCCESS)
+                    {
+                        m_stConvert.DeleteUnzipFile();
+                        MsgClass.MessageBoxEx(source.Handle, m_strFail + "\nErrorCode:" + nStatus, "Convert", MB_OK);
+                        m_winParent.Visibility = Visibility.Visible;
+                        Dispatcher.BeginInvoke(new Action(() => { if (IsVisible) DialogResult = false; }));
+                    }
                 }
             }
             
@@ -325,11 +340,13 @@ namespace PPConvert
                         // every entry into one directory.
                         ICSharpCode.SharpZipLib.Zip.ZipEntry entry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(Path.GetFileName(file));
 
-                        // A file that fails to open or copy is logged and skipped; packing goes on
-                        // with the rest.
+                        // A file that fails to open or copy is logged and ends the backup as a
+                        // failure with its message, as an unpacking error does; its stream is
+                        // closed either way.
+                        Stream fs = null;
                         try
                         {
-                            Stream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
+                            fs = new FileStream(file, FileMode.Open, FileAccess.Read);
 
                             entry.ExternalFileAttributes = (int)FileAttributes.Normal;
                             entry.IsCrypted = IsCrypted;
@@ -344,6 +361,12 @@ namespace PPConvert
                         catch (Exception er)
                         {
                             m_cDebug.WriteLine(er.Message);
+                            m_strErrorMeg = er.Message;
+                            backgroundWorker.CancelAsync();
+                        }
+                        finally
+                        {
+                            if (fs != null) fs.Close();
                         }
 
                         if (backgroundWorker.CancellationPending == true)

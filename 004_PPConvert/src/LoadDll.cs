@@ -73,9 +73,12 @@ namespace PPConvert
         public static extern Int32 InitConvertInstance(ref UInt32 dwServiceID);
         [DllImport("ConvertComponent.dll", SetLastError = true)]
         public static extern Int32 ConvertALLFormat(UInt32 dwServiceID, ref ConvertPathStruct pstSourceConvertPath, ref ConvertPathStruct pstTargetConvertPath, ConvertParameter stParameter);
-        public void ConvertALLData(ref ConvertPathStruct pstSourceConvertPath, ref ConvertPathStruct pstTargetConvertPath, ConvertParameter stParameter)
+        /// <summary>
+        /// Returns the component's status, m_nRTN_SUCCESS when the conversion started well.
+        /// </summary>
+        public Int32 ConvertALLData(ref ConvertPathStruct pstSourceConvertPath, ref ConvertPathStruct pstTargetConvertPath, ConvertParameter stParameter)
         {
-            ConvertALLFormat(m_dwServiceID, ref pstSourceConvertPath, ref pstTargetConvertPath, stParameter);
+            return ConvertALLFormat(m_dwServiceID, ref pstSourceConvertPath, ref pstTargetConvertPath, stParameter);
         }
         [DllImport("ConvertComponent.dll", SetLastError = true)]
         public static extern Int32 UninConvert(ref UInt32 pdwServiceID);

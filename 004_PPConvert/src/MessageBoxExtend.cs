@@ -85,11 +85,18 @@ namespace PPConvert
         }
         /// <summary>
         /// Release happens only when the garbage collector finalizes the object, so the timing is
-        /// never deterministic.
+        /// never deterministic. A library that failed to load has nothing to release, and the
+        /// failure must not end the process from the finalizer thread.
         /// </summary>
         ~MessageBoxExtend()
         {
-            ODM_UnInital(ref m_dwMsgboxServiceID);
+            try
+            {
+                ODM_UnInital(ref m_dwMsgboxServiceID);
+            }
+            catch (Exception)
+            {
+            }
         }
 
     }
