@@ -14,6 +14,15 @@ namespace Tests
         }
 
         [Fact]
+        public void Aes_KeyLongerThan16Chars_RoundTrips()
+        {
+            string key = "a key of twenty chars";
+            Type aes = typeof(SecurityHelper.SecurityHelper).Assembly.GetType("SecurityHelper.Aes");
+            string cipher = (string)aes.GetMethod("Encrypt").Invoke(null, new object[] { "CPU-1234", key });
+            Assert.Equal("CPU-1234", aes.GetMethod("Decrypt").Invoke(null, new object[] { cipher, key }));
+        }
+
+        [Fact]
         public void EmptyArguments_ThrowArgumentNull()
         {
             Assert.Equal("key", Assert.Throws<ArgumentNullException>(() => SecurityHelper.SecurityHelper.Get("")).ParamName);

@@ -15,6 +15,9 @@ namespace SecurityHelper {
             /* complement the key and convert it to byte */
             string complementTag = key.PadRight(16, '0');
             byte[] tempKey = System.Text.Encoding.UTF8.GetBytes(complementTag);
+            /* a key that is not 16, 24 or 32 bytes long (a longer or a non-ASCII key) is filled
+               with zero bytes up to the next of these sizes, or cut to 32 */
+            Array.Resize(ref tempKey, tempKey.Length <= 16 ? 16 : (tempKey.Length <= 24 ? 24 : 32));
 
             /* new aes */
             using (RijndaelManaged rijAlg = new RijndaelManaged()) {
@@ -54,6 +57,9 @@ namespace SecurityHelper {
             /* complement the key and convert it to byte */
             string complementTag = key.PadRight(16, '0');
             byte[] tempKey = System.Text.Encoding.UTF8.GetBytes(complementTag);
+            /* a key that is not 16, 24 or 32 bytes long (a longer or a non-ASCII key) is filled
+               with zero bytes up to the next of these sizes, or cut to 32 */
+            Array.Resize(ref tempKey, tempKey.Length <= 16 ? 16 : (tempKey.Length <= 24 ? 24 : 32));
 
             byte[] cipherBytes = Convert.FromBase64String(cipherText);
             
