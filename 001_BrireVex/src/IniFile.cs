@@ -22,12 +22,18 @@ namespace BrireVex
         }
 
         /// <summary>
-        /// "" when the file, section or key is missing.
+        /// "" when the file, section or key is missing. A value that fills the buffer is read again
+        /// into one twice as large, so a long value is never cut off.
         /// </summary>
         public string IniReadValue(string section, string key)
         {
-            StringBuilder temp = new StringBuilder(255);
-            GetPrivateProfileString(section, key, "", temp, 255, m_strPath);
+            int nSize = 255;
+            StringBuilder temp = new StringBuilder(nSize);
+            while (GetPrivateProfileString(section, key, "", temp, nSize, m_strPath) == nSize - 1)
+            {
+                nSize *= 2;
+                temp = new StringBuilder(nSize);
+            }
             return temp.ToString();
         }
 

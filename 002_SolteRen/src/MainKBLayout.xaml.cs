@@ -574,8 +574,8 @@ namespace SolteRen
                  // "115,115,657.38,265.59".
                  // The numbers are written in the invariant culture, so a decimal comma never
                  // splits one of them.
-                 string strShowRect = this.Left.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + this.Top.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," +
-                                 (this.Width).ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + (this.Height).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                 string strShowRect = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}",
+                                 this.Left, this.Top, this.Width, this.Height);
 
                 {
                     win32api.WritePrivateProfileString("KeyBoardInputLang", "KBInputLang", Convert.ToString(nCurrentKeyBoard), m_strIniPath);

@@ -272,9 +272,6 @@ namespace SolteRen
                     strParentheses = dr["Parentheses"].ToString().Split(',');
                     strGeneral = dr["General"].ToString().Split(',');
                 }
-                dr.Close();
-                Conn.Close();
-                
             }
             catch (System.Exception ex)
             {
@@ -286,7 +283,7 @@ namespace SolteRen
             }
             finally
             {
-                // The reader and the connection are closed on the failure path as well.
+                // The reader and the connection are closed whether or not the read succeeded.
                 if (dr != null) dr.Close();
                 if (Conn != null) Conn.Close();
             }

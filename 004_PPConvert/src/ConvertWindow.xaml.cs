@@ -355,7 +355,6 @@ namespace PPConvert
                             s.PutNextEntry(entry);
                             CopyStream(fs, s, backgroundWorker);
 
-                            fs.Close();
                             s.CloseEntry();
                         }
                         catch (Exception er)

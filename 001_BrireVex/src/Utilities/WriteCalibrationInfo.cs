@@ -14,32 +14,16 @@ namespace BrireVex.Utilities
     {
         private static string CalibrationInfoPath = Path.Combine(PathManager.GetUserDataFolder(), "CalibrationInfo.ini");
 
-        [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
-
-        [DllImport("kernel32")]
-        private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
-
-
         private static string ReadINI(string Key, string Section)
         {
-            int nSize = 255;
-            StringBuilder temp = new StringBuilder(nSize);
-            // Returns "" if the key is missing; a value that fills the buffer is read again into
-            // one twice as large, so the ';' lists are never cut off.
-            int i = GetPrivateProfileString(Section, Key, "", temp, nSize, CalibrationInfoPath);
-            while (i == nSize - 1)
-            {
-                nSize *= 2;
-                temp = new StringBuilder(nSize);
-                i = GetPrivateProfileString(Section, Key, "", temp, nSize, CalibrationInfoPath);
-            }
-            return temp.ToString();
+            // Returns "" if the key is missing; IniFile reads the whole value, so the ';' lists are
+            // never cut off.
+            return new IniFile(CalibrationInfoPath).IniReadValue(Section, Key);
         }
 
         private static void WriteINI(string Key, string Value, string Section)
         {
-            WritePrivateProfileString(Section, Key, Value, CalibrationInfoPath);
+            new IniFile(CalibrationInfoPath).IniWriteValue(Section, Key, Value);
         }
 
         private static void WriteINIwithSection(string strPID, string strVID, string strSID, string strSuccess, string Section)
